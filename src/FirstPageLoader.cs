@@ -1,6 +1,7 @@
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
+using CrossPromoPopup;
 
 public class FirstPageLoader : MonoBehaviour
 {
@@ -82,8 +83,12 @@ public class FirstPageLoader : MonoBehaviour
                     CoverImage.SetNativeSize();
                 }
 
-                // Each IEInit run adds another listener, so after several enables one click sets
-                // the state several times.
+                // IEInit runs on every enable, so the listeners are replaced rather than added, and
+                // one click acts once.
+                AutoPlayButton.onClick.RemoveAllListeners();
+                ReadForMeButton.onClick.RemoveAllListeners();
+                ReadMyselfButton.onClick.RemoveAllListeners();
+                CoverButton.onClick.RemoveAllListeners();
                 AutoPlayButton.onClick.AddListener(() =>
                     {
                         NarrationManager.Instance.CurrentState = NarrationManager.NarrationState.AutoPlay;

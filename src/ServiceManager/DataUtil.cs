@@ -78,7 +78,7 @@ namespace ServiceManager
         /// </summary>
         public static bool SettingsSyncAvailable()
         {
-            int lastSyncTime = ExtendedPlayerPrefs.GetInt(string.Empty);
+            int lastSyncTime = ExtendedPlayerPrefs.GetInt("key_last_sync_settings_time");
 
             if (lastSyncTime == 0) return true;
 

@@ -26,6 +26,7 @@ namespace ServiceManager
         {
             Singleton<UserDataSynchronizer>.Instance.Init();
             Singleton<TrackingController>.Instance.Init();
+            Singleton<IAPDataSynchronizer>.Instance.Init();
             // TestAds starts only on the device whose UUID matches the remote debug_uuid.
             if (DataUtil.IsDebugStat())
             {

@@ -82,7 +82,7 @@ namespace ServiceManager
 
                 if (isAvalable && DataUtil.CanSync("SyncDB"))
                 {
-                    DataUtil.UserDataSync.Value = true;
+                    DataUtil.UserDataSync.Value = false;
                     StartCoroutine("IESyncDB");
                 }
             }
@@ -145,8 +145,8 @@ namespace ServiceManager
                 whereData.Add("device_uuid", deviceUUID);
                 // Parse query parameter, JSON-encoded then URL-escaped, for example
                 // where={"device_uuid":"..."}.
-                string parammeter = "where=" + JSON.JsonEncode(whereData);
-                string dataURL = API.USER_DATA_URL + "?" + WWW.EscapeURL(parammeter);
+                string parammeter = "where=" + WWW.EscapeURL(JSON.JsonEncode(whereData));
+                string dataURL = API.USER_DATA_URL + "?" + parammeter;
 
                 WWW www = new WWW(dataURL, null, DataUtil.GetHeaders());
                 yield return www;
@@ -219,6 +219,7 @@ namespace ServiceManager
                             
                             BaseUserData.UserId.Value = objectID;
                         }
+                        OnUserDataSyncComplete(true);
                     }
                     else if (responseStatus == 200 || responseStatus==201)
                     {
