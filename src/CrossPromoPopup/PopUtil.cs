@@ -35,6 +35,14 @@ namespace CrossPromoPopup
             PopupPromoMultiLoader component = go.GetComponent<PopupPromoMultiLoader>();
             component.PromoItems = promoItems;
         }
+
+        public static void LoadPopupThankYouAfterSharing()
+        {
+            OverlayManager.Instance.PopupHolder.gameObject.SetActive(true);
+            Debug.Log("LoadPopupThankYouAfterSharing");
+            GameObject go = GameObject.Instantiate(OverlayManager.Instance.PopupThankYouPrefab) as GameObject;
+            go.transform.SetParent(OverlayManager.Instance.PopupHolder, false);
+        }
     }
 
 

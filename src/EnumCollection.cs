@@ -1,0 +1,10 @@
+public class EnumCollection
+{
+    public enum BookType
+    {
+        story,
+        topic,
+        color,
+        letter
+    }
+}
