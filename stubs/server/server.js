@@ -1,6 +1,8 @@
 // Local backend for the game's scripts. The Parse REST API at /1 is the real parse-server on PostgreSQL.
 // Beside it: the stand-in for the location service behind BaseSettings.LocationAPI (GET /json answers the
 // caller's address) and promo images from public/ (blank placeholders).
+// Logs go to the console only (read when parse-server loads).
+process.env.PARSE_SERVER_LOGS_FOLDER = 'null';
 const path = require('path');
 const express = require('express');
 const { ParseServer } = require('parse-server');
@@ -14,7 +16,6 @@ const api = new ParseServer({
   masterKey: process.env.MASTER_KEY || 'book-master-key',
   serverURL: `http://127.0.0.1:${port}/1`,
   allowClientClassCreation: true,
-  logsFolder: null,
 });
 
 api.start().then(() => {
