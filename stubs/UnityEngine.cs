@@ -238,12 +238,7 @@ namespace UnityEngine
 
         internal static MonoBehaviour[] Behaviours()
         {
-            return FindAll().OfType<MonoBehaviour>().ToArray();
-        }
-
-        static IEnumerable<Component> FindAll()
-        {
-            return Object.FindObjectsOfType(typeof(Component)).Cast<Component>();
+            return Object.FindObjectsOfType(typeof(MonoBehaviour)).Cast<MonoBehaviour>().ToArray();
         }
 
         internal static void Enable(GameObject gameObject)
