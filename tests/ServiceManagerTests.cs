@@ -14,6 +14,15 @@ public class ServiceManagerTests : GameTest
         return where;
     }
 
+    /// <summary>The app goes to the background and back, with the user data sync due and out of CanSync's window.</summary>
+    static void SyncAgainOnTheNextFocus()
+    {
+        BaseSettings.SyncDataInterval.Value = -1;
+        NewLaunchState();
+        Host.Pause(true);
+        Host.Pause(false);
+    }
+
     [Fact]
     public void SettingsSyncStoresTheFirstRowWithTheFieldsTypes()
     {
@@ -42,11 +51,8 @@ public class ServiceManagerTests : GameTest
         string objectId = (string)BaseUserData.UserId.Value;
         Assert.NotEqual(string.Empty, objectId);
 
-        BaseSettings.SyncDataInterval.Value = -1;
         UserData.FBShareCount.Value = 3;
-        NewLaunchState();
-        Host.Pause(true);
-        Host.Pause(false);
+        SyncAgainOnTheNextFocus();
 
         Assert.True(RunUntil(() => Count("-status:200") == 1));
         ArrayList rows = Rows("UserData", Where("device_uuid", DataUtil.GetDeviceUUID()));
@@ -67,10 +73,7 @@ public class ServiceManagerTests : GameTest
         string objectId = (string)BaseUserData.UserId.Value;
 
         BaseUserData.UserId.Value = string.Empty;
-        BaseSettings.SyncDataInterval.Value = -1;
-        NewLaunchState();
-        Host.Pause(true);
-        Host.Pause(false);
+        SyncAgainOnTheNextFocus();
 
         Assert.True(RunUntil(() => Count("-status:200") == 1));
         Assert.Equal(objectId, BaseUserData.UserId.Value);
