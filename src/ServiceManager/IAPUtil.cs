@@ -39,7 +39,7 @@ namespace ServiceManager
             receipt["seq_no"] = seqNo;
             ArrayList receipts = IAPProcessingReceipt;
             receipts.Add(receipt);
-            ExtendedPlayerPrefs.SetString(SAVE_KEY_PROCESSING_RECEIPT, JSON.JsonEncode(receipts));
+            StoreProcessReceipts(receipts);
             return seqNo;
         }
 
@@ -51,11 +51,16 @@ namespace ServiceManager
                 if ((int)receipt["seq_no"] == seqNo)
                 {
                     receipts.Remove(receipt);
-                    ExtendedPlayerPrefs.SetString(SAVE_KEY_PROCESSING_RECEIPT, JSON.JsonEncode(receipts));
+                    StoreProcessReceipts(receipts);
                     return true;
                 }
             }
             return false;
+        }
+
+        private static void StoreProcessReceipts(ArrayList receipts)
+        {
+            ExtendedPlayerPrefs.SetString(SAVE_KEY_PROCESSING_RECEIPT, JSON.JsonEncode(receipts));
         }
     }
 }
