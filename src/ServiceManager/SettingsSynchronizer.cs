@@ -42,8 +42,8 @@ namespace ServiceManager
         #region Network Coroutine
         static object _syncLock = new object();
 	    /// <summary>
-	    /// Runs when the interval has passed or the last sync did not complete, and CanSync allows
-	    /// it. The flag is cleared first, so a sync that never finishes is retried on the next
+	    /// Runs when forced, the interval has passed or the last sync did not complete, and CanSync
+	    /// allows it. The flag is cleared first, so a sync that never finishes is retried on the next
 	    /// resume.
 	    /// </summary>
 	    public void SyncSettings(bool forceUpdate = false)
@@ -55,7 +55,7 @@ namespace ServiceManager
                 int currentTime = Util.GetCurrentSecondTime();
 
                 int themSecondsFromLast = currentTime - lastSyncSettingsTime;
-                bool isAvalable = themSecondsFromLast > settingUpdateInterval || (bool)DataUtil.SettingsDataSync.Value == false;
+                bool isAvalable = forceUpdate || themSecondsFromLast > settingUpdateInterval || (bool)DataUtil.SettingsDataSync.Value == false;
 
 	            if (isAvalable && DataUtil.CanSync("SyncSettings"))
 	            {
