@@ -43,8 +43,8 @@ namespace ServiceManager
         {
             lock (_syncLock)
             {
-                bool isAvalable = DataUtil.CanSync("IAPDataSync");
-                if (isAvalable)
+                bool isAvailable = DataUtil.CanSync("IAPDataSync");
+                if (isAvailable)
                 {
                     StartCoroutine(IESyncProcessingReceipt());
                 }

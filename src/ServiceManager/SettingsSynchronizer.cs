@@ -54,10 +54,10 @@ namespace ServiceManager
 
                 int currentTime = Util.GetCurrentSecondTime();
 
-                int themSecondsFromLast = currentTime - lastSyncSettingsTime;
-                bool isAvalable = forceUpdate || themSecondsFromLast > settingUpdateInterval || (bool)DataUtil.SettingsDataSync.Value == false;
+                int secondsFromLast = currentTime - lastSyncSettingsTime;
+                bool isAvailable = forceUpdate || secondsFromLast > settingUpdateInterval || (bool)DataUtil.SettingsDataSync.Value == false;
 
-	            if (isAvalable && DataUtil.CanSync("SyncSettings"))
+	            if (isAvailable && DataUtil.CanSync("SyncSettings"))
 	            {
                     DataUtil.SettingsDataSync.Value = false;
                     StartCoroutine("IESyncSettings");

@@ -78,9 +78,9 @@ namespace ServiceManager
                 int timeUpdate = (int)BaseSettings.SyncDataInterval.Value;                    
                 int currentTime = Util.GetCurrentSecondTime();
                 int distanceTime = currentTime - lastTime;
-                bool isAvalable = forceUpdate || distanceTime > timeUpdate || (bool)DataUtil.UserDataSync.Value == false;
+                bool isAvailable = forceUpdate || distanceTime > timeUpdate || (bool)DataUtil.UserDataSync.Value == false;
 
-                if (isAvalable && DataUtil.CanSync("SyncDB"))
+                if (isAvailable && DataUtil.CanSync("SyncDB"))
                 {
                     DataUtil.UserDataSync.Value = false;
                     StartCoroutine("IESyncDB");
@@ -145,8 +145,8 @@ namespace ServiceManager
                 whereData.Add("device_uuid", deviceUUID);
                 // Parse query parameter, JSON-encoded then URL-escaped, for example
                 // where={"device_uuid":"..."}.
-                string parammeter = "where=" + WWW.EscapeURL(JSON.JsonEncode(whereData));
-                string dataURL = API.USER_DATA_URL + "?" + parammeter;
+                string parameter = "where=" + WWW.EscapeURL(JSON.JsonEncode(whereData));
+                string dataURL = API.USER_DATA_URL + "?" + parameter;
 
                 WWW www = new WWW(dataURL, null, DataUtil.GetHeaders());
                 yield return www;
@@ -195,13 +195,13 @@ namespace ServiceManager
                 userData.Add(entry.Key, entry.Value);
             }
 
-            HTTP.Request someRequest = new HTTP.Request(method, url, userData);
+            HTTP.Request userDataRequest = new HTTP.Request(method, url, userData);
             Dictionary<string, string> headers = DataUtil.GetHeaders();
             foreach (KeyValuePair<string, string> entry in headers)
             {
-                someRequest.AddHeader(entry.Key, entry.Value);
+                userDataRequest.AddHeader(entry.Key, entry.Value);
             }
-            someRequest.Send((request) =>
+            userDataRequest.Send((request) =>
             {
                 if (request.response != null)
                 {
