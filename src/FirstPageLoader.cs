@@ -74,8 +74,7 @@ public class FirstPageLoader : MonoBehaviour
             case EnumCollection.BookType.topic:
             case EnumCollection.BookType.color:
             case EnumCollection.BookType.letter:
-                Sprite cover;
-                cover = Resources.Load<Sprite>("Book/cover");
+                Sprite cover = Resources.Load<Sprite>("Book/cover");
                 // Keeps the cover already on the Image when no "Book/cover" sprite is found.
                 if (cover != null)
                 {

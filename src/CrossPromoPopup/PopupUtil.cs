@@ -77,7 +77,6 @@ namespace CrossPromoPopup
         public IEnumerator IEDownloadSprite()
         {
             string url = ImageUrl;
-            Sprite sprite = null;
             string fileName = CrossPromoUtil.GetFileName(url);
             Texture2D texture = CrossPromoUtil.GetCachedImage(fileName);
             if (texture == null)
@@ -114,8 +113,7 @@ namespace CrossPromoPopup
             }
             if (texture != null)
             {
-                sprite = CrossPromoUtil.ConvertTextureToSprite(texture);
-                MyImageSprite = sprite;
+                MyImageSprite = CrossPromoUtil.ConvertTextureToSprite(texture);
                 IsReady = true;
             }
         }

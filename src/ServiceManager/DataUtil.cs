@@ -31,8 +31,7 @@ namespace ServiceManager
             {
                 return API.USER_DATA_URL;
             }
-            string url = API.USER_DATA_URL + pk;
-            return url;
+            return API.USER_DATA_URL + pk;
         }
 
         #region Network
@@ -59,7 +58,7 @@ namespace ServiceManager
                 userData[BaseUserData.UUID.Key] = deviceUUID;
                 userData.Add("device_model", SystemInfo.deviceModel);
                 userData.Add("device_os", SystemInfo.operatingSystem);
-                userData.Add("device_name", SystemInfo.deviceName.ToString());
+                userData.Add("device_name", SystemInfo.deviceName);
                 userData.Add("device_memory", SystemInfo.systemMemorySize);
                 userData.Add("device_processor_count", SystemInfo.processorCount);
                 userData.Add("device_processor_type", SystemInfo.processorType);
@@ -167,8 +166,7 @@ namespace ServiceManager
         /// </summary>
         public static Dictionary<string, string> GetHeaders()
         {
-            Dictionary<string, string> headers = API.ParseHeaders;
-            return headers;
+            return API.ParseHeaders;
         }
 
         /// <summary>
@@ -183,7 +181,7 @@ namespace ServiceManager
             {
                 for (int i = 0; i < fields.Length; i++)
                 {
-                    DataField field = (DataField)fields[i];
+                    DataField field = fields[i];
                     if (data.ContainsKey(field.Key))
                     {
                         field.Value = data[field.Key];

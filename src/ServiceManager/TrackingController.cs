@@ -83,13 +83,11 @@ namespace ServiceManager
         {
             get
             {
-                string key = SAVE_KEY_LAST_REFRESH_LOCATION_TIME;
-                return ExtendedPlayerPrefs.GetInt(key, 0);
+                return ExtendedPlayerPrefs.GetInt(SAVE_KEY_LAST_REFRESH_LOCATION_TIME, 0);
             }
             set
             {
-                string key = SAVE_KEY_LAST_REFRESH_LOCATION_TIME;
-                ExtendedPlayerPrefs.SetInt(key, value);
+                ExtendedPlayerPrefs.SetInt(SAVE_KEY_LAST_REFRESH_LOCATION_TIME, value);
             }
             
         }
